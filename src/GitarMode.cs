@@ -167,6 +167,14 @@ public class GitarMode : MonoBehaviour
             .Append(p.choose.GetComponent<RectTransform>().DOAnchorPosX(0, 0.30f).OnPlay(() => p.choose.SetActive(true)))
             .OnComplete(() => ShowChordChoose.interactable = true))
             .Subscribe(seq => seq.Play());
+        for (int i = 0; i < strunList.Count; i++)
+        {
+            int ii = i;
+            strunList[i].GetComponent<Image>().OnPointerDownAsObservable().Subscribe(a =>
+            {
+                strunList[ii].play();
+            }).AddTo(this);
+        }
     }
     private void OnDisable()
     {
