@@ -87,13 +87,13 @@ public class PlayMode : MonoBehaviour
 
         btnShowPlayList(true);
 
-        // Reapplies white colour and the 4/6-string sprite six times over 0.6 s, so styling set by
-        // other code during that window is overwritten.
+        // Reapplies the 4/6-string sprite six times over 0.6 s; each string keeps the colour that
+        // marks whether it is to be plucked.
         Observable.Interval(System.TimeSpan.FromSeconds(0.1f)).Take(6).Subscribe(_ =>
         {
             foreach (var item in strunList)
             {
-                item.image.color = Color.white;
+                item.image.color = item.isBePlay ? struneColor : Color.white;
                 item.image.sprite = item.struna6and4Sprite[game.choose == 2 ? 1 : 0];
             }            
         });
@@ -322,7 +322,7 @@ public class PlayMode : MonoBehaviour
                 {
                     strunList[k].source = game.soundList[game.choose].sound[k + 1, track[k][n]];
                 }
-                else if (strunList[k].source != null && !strunList[k].source.isPlaying)
+                else if (strunList[k].source == null || !strunList[k].source.isPlaying)
                 {
                     strunList[k].source = game.soundList[game.choose].sound[k + 1, 0];
                 }
