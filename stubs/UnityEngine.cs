@@ -53,13 +53,12 @@ namespace UnityEngine
         internal event Action PointerDown, PointerUp;
         bool active = true, live;
 
-        public GameObject(string name = "GameObject", params Type[] types)
+        public GameObject(string name = "GameObject")
         {
             this.name = name;
             live = true;
             all.Add(this);
             Attach(transform = new RectTransform());
-            foreach (var t in types) AddComponent(t);
         }
 
         public Transform transform { get; private set; }
@@ -247,7 +246,6 @@ namespace UnityEngine
 
         public Vector3 position => parent == null ? localPosition : parent.position + localPosition;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         /// <summary>Finds a descendant by a path of names such as "Menu/Play", active or not.</summary>
