@@ -163,8 +163,9 @@ namespace UnityEngine
             for (var t = GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.GetValue(this) is Object o && map.TryGetValue(o, out var copy)) f.SetValue(this, copy);
-                    else if (f.GetValue(this) is IList list && f.FieldType.IsGenericType && !f.IsInitOnly)
+                    var value = f.GetValue(this);
+                    if (value is Object o && map.TryGetValue(o, out var copy)) f.SetValue(this, copy);
+                    else if (value is IList list && f.FieldType.IsGenericType && !f.IsInitOnly)
                     {
                         var fresh = (IList)Activator.CreateInstance(f.FieldType);
                         foreach (var item in list) fresh.Add(item is Object io && map.TryGetValue(io, out var ic) ? ic : item);
@@ -431,7 +432,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Data.strings[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
-        public static void DeleteAll() { store = new Store(); Save(); }
+        public static void DeleteAll() { Data.ints.Clear(); Data.strings.Clear(); Save(); }
     }
 
     public interface ICanvasRaycastFilter
