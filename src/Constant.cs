@@ -21,7 +21,7 @@ public class Constant : MonoBehaviour {
     public string sChannel = "none";
     void Awake()
     {
-
+        instance = this;
     }
     /// <summary>
     /// Every call fetches the current Android activity anew; these calls only work on an Android

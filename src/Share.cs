@@ -15,7 +15,7 @@ public class Share : MonoBehaviour
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
         intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-        intentObject.Call<AndroidJavaObject>("setType", "image/*");
+        intentObject.Call<AndroidJavaObject>("setType", "text/plain");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text);
 
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
@@ -34,6 +34,7 @@ public class Share : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         byte[] bytes = texture.EncodeToPNG();
+        Destroy(texture);
         var path = Application.persistentDataPath + "/" + filename + ".png";
         File.WriteAllBytes(path, bytes);
 
@@ -43,20 +44,21 @@ public class Share : MonoBehaviour
         intentObject.Call<AndroidJavaObject>("setType", "image/*");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text);
 
-        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass providerClass = new AndroidJavaClass("androidx.core.content.FileProvider");
         AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
-        // The file: URI comes from android.net.Uri.fromFile on the saved path.
-        AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
+        // A content: URI from the host app's FileProvider; Android 7 and later refuse file: URIs.
+        AndroidJavaObject uriObject = providerClass.CallStatic<AndroidJavaObject>("getUriForFile", currentActivity, Application.identifier + ".fileprovider", fileObject);
         var fileExist = fileObject.Call<bool>("exists");
         Debug.Log("File exist : " + fileExist);
 
         if (fileExist)
         {
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
+            intentObject.Call<AndroidJavaObject>("addFlags", intentClass.GetStatic<int>("FLAG_GRANT_READ_URI_PERMISSION"));
         }
 
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intentObject);
 
         yield break;
@@ -76,19 +78,20 @@ public class Share : MonoBehaviour
         intentObject.Call<AndroidJavaObject>("setType", "audio/*");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text);
 
-        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass providerClass = new AndroidJavaClass("androidx.core.content.FileProvider");
         AndroidJavaObject fileObject = new AndroidJavaObject("java.io.File", path);
-        AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
+        AndroidJavaObject uriObject = providerClass.CallStatic<AndroidJavaObject>("getUriForFile", currentActivity, Application.identifier + ".fileprovider", fileObject);
         var fileExist = fileObject.Call<bool>("exists");
         Debug.Log("File exist : " + fileExist);
 
         if (fileExist)
         {
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
+            intentObject.Call<AndroidJavaObject>("addFlags", intentClass.GetStatic<int>("FLAG_GRANT_READ_URI_PERMISSION"));
         }
 
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intentObject);
 
         yield break;

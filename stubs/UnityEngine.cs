@@ -353,6 +353,8 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage =>
             (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("ru") ? SystemLanguage.Russian : SystemLanguage.English;
         public static bool isEditor => false;
+        /// <summary>The host app's package name; its FileProvider answers to this name plus ".fileprovider".</summary>
+        public static string identifier => "com.example.guitar";
         /// <summary>The setting UNITY_PERSISTENT_DATA_PATH moves it; tests set it to a folder of their own.</summary>
         public static string persistentDataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "guitar-practice");

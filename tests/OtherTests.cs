@@ -61,16 +61,19 @@ public class OtherTests : SceneTest
     public void Share_SendsTextScreenshotAndAudioIntents()
     {
         var printed = Run("call Canvas Share.OnShareSimpleText \"Practise with me\"");
+        Assert.Contains("setType(text/plain)", printed);
         Assert.Contains("android: android.content.Intent.putExtra(android.content.Intent.EXTRA_TEXT, Practise with me)", printed);
         Assert.Contains("currentActivity.startActivity(android.content.Intent)", printed);
 
         printed = Run("call Canvas Share.OnShareTextWithImage Chords shot", "wait 0.1");
         var png = Path.Combine(Application.persistentDataPath, "shot.png");
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png)[..4]);
-        Assert.Contains("EXTRA_STREAM, android.net.Uri.fromFile(java.io.File(" + png + "))", printed);
+        Assert.Contains("EXTRA_STREAM, androidx.core.content.FileProvider.getUriForFile(com.unity3d.player.UnityPlayer.currentActivity, com.example.guitar.fileprovider, java.io.File(" + png + "))", printed);
+        Assert.Contains("android.content.Intent.addFlags(", printed);
 
         printed = Run("call Canvas Share.OnShareTextWithAudio Song " + Path.Combine(Application.persistentDataPath, "none.wav"));
         Assert.Contains("setType(audio/*)", printed);
+        Assert.Contains("FileProvider.getUriForFile(", printed);
         Assert.Contains("File exist : False", printed);
         Assert.DoesNotContain("EXTRA_STREAM", printed);
     }
