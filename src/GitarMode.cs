@@ -55,10 +55,10 @@ public class GitarMode : MonoBehaviour
     private void Awake()
     {
         disposable = new CompositeDisposable();
-        Ubdate();
+        RxSubscribe();
 
     }
-    private void Ubdate()
+    private void RxSubscribe()
     {
         Instance = this;
         this.OnEnableAsObservable().StartWith(Unit.Default).Subscribe(_ =>
