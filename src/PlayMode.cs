@@ -53,7 +53,7 @@ public class PlayMode : MonoBehaviour
         public List<bool> isOpen;
     }
 
-    private CompositeDisposable disposoble;
+    private CompositeDisposable disposable;
     void Start()
     {
         SetTrack();        
@@ -66,7 +66,7 @@ public class PlayMode : MonoBehaviour
     {
         // Recreated on every enable because btnShowPlayList clears it and adds the melody-row
         // click subscriptions to it.
-        disposoble = new CompositeDisposable();       
+        disposable = new CompositeDisposable();       
 
         isAutoPlay.Value = false;
 
@@ -214,7 +214,7 @@ public class PlayMode : MonoBehaviour
                     break;
             }
 
-            if (j == (game.choose == 2 ? 4 : 6))
+            if (j == track.Length)
                 j = 0;
         }
 
@@ -239,9 +239,8 @@ public class PlayMode : MonoBehaviour
     public void GenTrack()
     {
 
-        Vector2 v2 = taktPrefab.GetComponent<RectTransform>().sizeDelta;
         // Columns are spaced by the prefab's width (sizeDelta.x) and placed leftwards as n grows.
-        float height = v2.x;
+        float columnWidth = taktPrefab.GetComponent<RectTransform>().sizeDelta.x;
 
         for (int l = 0; l < taktList.Count; l++)
         {
@@ -257,27 +256,26 @@ public class PlayMode : MonoBehaviour
                 g.transform.SetParent(pathTakt);
                 g.transform.localScale = Vector3.one;
                 g.name = "takt_" + n;
-                g.transform.localPosition = Vector3.left * n * height;
+                g.transform.localPosition = Vector3.left * n * columnWidth;
 
                 Takt takt = g.GetComponent<Takt>();
                 takt.number = n;
                 taktList.Add(takt);
                 for (int k = 0; k < track.Length; k++)
                 {
-                    Takt text = g.GetComponent<Takt>();
                     if (track[k][n] == -1)
                     {
-                        text.textList[k].transform.parent.gameObject.SetActive(false);
+                        takt.textList[k].transform.parent.gameObject.SetActive(false);
                         // Bass prefab slots 4 and 5 are hidden as well whenever any string in the
                         // column is empty.
                         if (game.choose == 2)
                         {
-                            text.textList[4].transform.parent.gameObject.SetActive(false);
-                            text.textList[5].transform.parent.gameObject.SetActive(false);
+                            takt.textList[4].transform.parent.gameObject.SetActive(false);
+                            takt.textList[5].transform.parent.gameObject.SetActive(false);
                         }
                     }
                     else
-                        text.textList[k].text = track[k][n].ToString();
+                        takt.textList[k].text = track[k][n].ToString();
                 }                
             }
         }
@@ -435,7 +433,7 @@ public class PlayMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds the melody list for the current instrument; clearing disposoble drops click
+    /// Rebuilds the melody list for the current instrument; clearing disposable drops click
     /// handlers from the previous list before their rows are destroyed.
     /// </summary>
     public void btnShowPlayList(bool _snd)
@@ -443,7 +441,7 @@ public class PlayMode : MonoBehaviour
         if (!_snd)
             game.ui.clickSnd.Play();
 
-        disposoble.Clear();
+        disposable.Clear();
 
         melodyObj.SetActive(true);
         isAutoPlay.Value = false;
@@ -466,8 +464,6 @@ public class PlayMode : MonoBehaviour
             MelodyItem melody = g.GetComponent<MelodyItem>();
             melody.nameText.text = trackGitar[game.choose].nameTrack[i];
 
-            string s = melody.nameText.text;
-
             melody.nameText2.text = "乐谱"+ (i + 1);
 
             melody.nameText.gameObject.SetActive(false);
@@ -486,7 +482,6 @@ public class PlayMode : MonoBehaviour
                 g.Child("Divider").SetActive(false);                
             }
 
-            int x = i;
             melody.button.OnClickAsObservable().Subscribe(a =>
             {
                 print("隐藏激励 2");
@@ -495,7 +490,7 @@ public class PlayMode : MonoBehaviour
                 clickTrack(melody);
                 print("33");
                 game.ui.clickSnd.Play();
-            }).AddTo(disposoble);
+            }).AddTo(disposable);
 
             melodyItemList.Add(melody);         
         }
