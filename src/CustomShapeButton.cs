@@ -22,7 +22,7 @@ public class CustomShapeButton : MonoBehaviour, ICanvasRaycastFilter
         _sprite = _image.sprite;
         var rectTransform = (RectTransform)transform;
         Vector2 localPoint;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out localPoint);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, sp, eventCamera, out localPoint);
         // Shifts the local point so the rect's bottom-left corner is the origin; with pivot 0.5
         // and width 200, local x -100 becomes 0.
         var pivot = new Vector2(localPoint.x + rectTransform.pivot.x * rectTransform.rect.width, localPoint.y + rectTransform.pivot.y * rectTransform.rect.height);

@@ -244,10 +244,10 @@ public class GitarMode : MonoBehaviour
             }
             for (int i = 0; i < stat.frets.Count; i++)
             {
-                // 3 - i + 2 is 5 - i, so only strunList[2..5] are used. These are the strings left
-                // visible by init in four-string mode. Entry i reads sound row 4 - i, so frets[0]
-                // sets strunList[5] from row 4.
-                strunList[3 - i + 2].source = (stat.frets[i] != -1 ? game.soundList[game.choose].sound[4 - i, stat.frets[i]] : null);
+                // Only strunList[2..5] are used. These are the strings left visible by init in
+                // four-string mode. Entry i reads sound row 4 - i, so frets[0] sets strunList[5]
+                // from row 4.
+                strunList[5 - i].source = (stat.frets[i] != -1 ? game.soundList[game.choose].sound[4 - i, stat.frets[i]] : null);
             }
         }
     }

@@ -35,8 +35,6 @@ public class RxPopup : MonoBehaviour
     public void OnOkPopupButton()
     {
         Game.instance.ui.clickSnd.Play();
-
-        string action = "rewardedVideo";
     }
 
 }
